@@ -1,0 +1,37 @@
+using UnityEngine;
+using System.Xml.Serialization;
+using System.IO;
+using System.Collections.Generic;
+
+
+/// <summary>
+/// Per-level terrain curves saved as XML under the persistent data path.
+/// </summary>
+public class terrainCurves {
+	[XmlArrayAttribute("Curves")]
+	[XmlArrayItemAttribute("curve")]
+	public List<AnimationCurve> animCurvesDepth = new List<AnimationCurve>();
+	public void Save() {
+		// The level name is appended with no separator to the data path.
+		string Filename = Application.persistentDataPath+Application.loadedLevelName;
+        XmlSerializer serializer = new XmlSerializer(typeof(terrainCurves));
+        using(FileStream stream = new FileStream(Filename, FileMode.Create))
+        {
+            serializer.Serialize(stream, this);
+            stream.Close();
+            // The generated flag is set only after serializing succeeds.
+            PlayerPrefs.SetInt(Application.loadedLevelName+"_generated", 1);
+        }
+    }
+    public terrainCurves Load() {
+    	string Filename = Application.persistentDataPath+Application.loadedLevelName;
+        XmlSerializer serializer = new XmlSerializer(typeof(terrainCurves));
+        // FileMode.Open throws if this level was never saved.
+        using(FileStream stream = new FileStream(Filename, FileMode.Open))
+        {
+            terrainCurves c = serializer.Deserialize(stream) as terrainCurves;
+            stream.Close();
+            return c;
+        }
+    }
+}
