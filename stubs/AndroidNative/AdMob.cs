@@ -1,0 +1,91 @@
+// Stand-in for Android Native's AdMob part: AndroidAdMobController (banners and interstitial ads),
+// GoogleMobileAdBanner and GADBannerSize. In memory: it keeps what was asked and shows nothing.
+using System.Collections.Generic;
+using UnityEngine;
+
+public enum GADBannerSize
+{
+	SMART_BANNER,
+	BANNER
+}
+
+public class GoogleMobileAdBanner
+{
+	public TextAnchor anchor;
+	public GADBannerSize size;
+	public string unitId;
+	public bool visible;
+	public int refreshes;
+
+	public void Show()
+	{
+		visible = true;
+	}
+
+	public void Hide()
+	{
+		visible = false;
+	}
+
+	public void Refresh()
+	{
+		refreshes++;
+	}
+}
+
+public class AndroidAdMobController : MonoBehaviour
+{
+	[System.NonSerialized] public List<GoogleMobileAdBanner> banners = new List<GoogleMobileAdBanner>();
+
+	public string bannerUnitId;
+	public string interstitialUnitId;
+	public bool interstitialLoaded;
+	public int interstitialsShown;
+
+	[System.NonSerialized] bool mInited;
+
+	public bool IsInited
+	{
+		get { return mInited; }
+	}
+
+	public void Init(string unitId)
+	{
+		bannerUnitId = unitId;
+		if (interstitialUnitId == null) interstitialUnitId = unitId;
+		mInited = true;
+	}
+
+	public GoogleMobileAdBanner CreateAdBanner(TextAnchor anchor, GADBannerSize size)
+	{
+		if (banners == null) banners = new List<GoogleMobileAdBanner>();
+		GoogleMobileAdBanner banner = new GoogleMobileAdBanner();
+		banner.anchor = anchor;
+		banner.size = size;
+		banner.unitId = bannerUnitId;
+		banners.Add(banner);
+		return banner;
+	}
+
+	public void ChangeInterstisialsUnitID(string unitId)
+	{
+		interstitialUnitId = unitId;
+	}
+
+	public void LoadInterstitialAd()
+	{
+		interstitialLoaded = true;
+	}
+
+	/// <summary>Loads an interstitial to be shown (the plug-in shows it once loaded).</summary>
+	public void StartInterstitialAd()
+	{
+		interstitialLoaded = true;
+	}
+
+	public void ShowInterstitialAd()
+	{
+		interstitialsShown++;
+		interstitialLoaded = false;
+	}
+}

@@ -1,0 +1,24 @@
+// Stand-in for NGUI's UIScrollView (a draggable list view) and UIDragScrollView (the component
+// that forwards drags on a list item to its scroll view). Nothing is dragged here.
+using UnityEngine;
+
+public class UIScrollView : MonoBehaviour
+{
+	/// <summary>Whether a press (Press(true)) is in progress.</summary>
+	public bool isPressed { get; private set; }
+
+	/// <summary>Moves the content back to its start; no drag has moved it, so nothing changes.</summary>
+	public void ResetPosition()
+	{
+	}
+
+	public void Press(bool pressed)
+	{
+		isPressed = pressed;
+	}
+}
+
+public class UIDragScrollView : MonoBehaviour
+{
+	public UIScrollView scrollView;
+}
