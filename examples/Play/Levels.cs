@@ -61,10 +61,10 @@ public static class Levels
 		return l;
 	}
 
-	// An NGUI button: a collider to be hit and a click listener.
+	// An NGUI button: a collider to be hit (on the screen, far above the world's rays) and a click listener.
 	static GameObject Button(GameObject parent, string name)
 	{
-		var b = Go(name, parent);
+		var b = Go(name, parent, 0, 1000, 0);
 		b.AddComponent<BoxCollider>();
 		b.AddComponent<UIEventListener>();
 		return b;
@@ -465,6 +465,9 @@ public static class Levels
 		var anim = chestPrefab.AddComponent<Animator>();
 		anim.enabled = false;
 		chestPrefab.AddComponent<BoxCollider>();
+		var place = chestPrefab.AddComponent<characterMovement>();
+		place.doOnce = true;
+		place.characterHeight = 0.5f;
 		var label = Go("ChestLabel");
 		var cu = label.AddComponent<chestUpdate>();
 		cu.thisLabel = label.AddComponent<UILabel>();

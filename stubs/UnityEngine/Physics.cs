@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: colliders, rays and triggers. No physics simulation: a ray finds the nearest
-// enabled, non-trigger BoxCollider or MeshCollider of an active scene object whose layer the mask holds.
+// enabled BoxCollider or MeshCollider (triggers too, as in Unity 4) of an active scene object whose layer the mask holds.
 using System;
 using System.Collections.Generic;
 
@@ -176,7 +176,7 @@ namespace UnityEngine
 			bool found = false;
 			foreach (Collider col in Host.colliders)
 			{
-				if (col is CharacterController || col.isTrigger || !col.m_Enabled || col.destroyed) continue;
+				if (col is CharacterController || !col.m_Enabled || col.destroyed) continue;
 				GameObject go = col.gameObject;
 				if ((layerMask & (1 << go.layer)) == 0 || !go.inScene || !go.activeInHierarchy) continue;
 				if (col.Raycast(origin, dir, out float t) && t <= best)
