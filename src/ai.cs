@@ -400,9 +400,7 @@ public class AI : MonoBehaviour
 				AIForLoop.settings.Health -= calculateHealth;
 				AIForLoop.mText.Add((float)-calculateHealth, Color.red, 0f);
 			} else {
-				// Melee uses Level as the base and Magic + MagicBonus as strength, not Attack. The
-				// enemy melee path in doAttack uses Attack + AttackBonus instead.
-				calculateHealth = attackDamage(settings.Level,settings.Magic + settings.MagicBonus,AIForLoop.settings.Defense + AIForLoop.settings.DefenseBonus);
+				calculateHealth = attackDamage(settings.Level,settings.Attack + settings.AttackBonus,AIForLoop.settings.Defense + AIForLoop.settings.DefenseBonus);
 
 				AIForLoop.settings.Health -= calculateHealth;
 				AIForLoop.mText.Add((float)-calculateHealth, Color.red, 0f);

@@ -12,8 +12,7 @@ public class terrainCurves {
 	[XmlArrayItemAttribute("curve")]
 	public List<AnimationCurve> animCurvesDepth = new List<AnimationCurve>();
 	public void Save() {
-		// The level name is appended with no separator to the data path.
-		string Filename = Application.persistentDataPath+Application.loadedLevelName;
+		string Filename = Path.Combine(Application.persistentDataPath, Application.loadedLevelName);
         XmlSerializer serializer = new XmlSerializer(typeof(terrainCurves));
         using(FileStream stream = new FileStream(Filename, FileMode.Create))
         {
@@ -24,7 +23,7 @@ public class terrainCurves {
         }
     }
     public terrainCurves Load() {
-    	string Filename = Application.persistentDataPath+Application.loadedLevelName;
+    	string Filename = Path.Combine(Application.persistentDataPath, Application.loadedLevelName);
         XmlSerializer serializer = new XmlSerializer(typeof(terrainCurves));
         // FileMode.Open throws if this level was never saved.
         using(FileStream stream = new FileStream(Filename, FileMode.Open))

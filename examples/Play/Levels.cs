@@ -29,11 +29,12 @@ public static class Levels
 		Host.RegisterLevel("FinalLevel", FinalLevel);
 	}
 
-	public static Mesh Cube()
+	// The unit cube; a taller block reaches higher along its own z, which the terrain's -90 degree tilt turns up.
+	public static Mesh Cube(float height = 1)
 	{
 		var m = new Mesh();
 		var v = new Vector3[8];
-		for (int i = 0; i < 8; i++) v[i] = new Vector3((i & 1) - 0.5f, ((i >> 1) & 1) - 0.5f, ((i >> 2) & 1) - 0.5f);
+		for (int i = 0; i < 8; i++) v[i] = new Vector3((i & 1) - 0.5f, ((i >> 1) & 1) - 0.5f, ((i >> 2) & 1) * height - 0.5f);
 		m.vertices = v;
 		m.triangles = new[] { 0,2,1, 1,2,3, 4,5,6, 5,7,6, 0,1,4, 1,5,4, 2,6,3, 3,6,7, 0,4,2, 2,4,6, 1,3,5, 3,7,5 };
 		return m;
@@ -47,9 +48,9 @@ public static class Levels
 		return g;
 	}
 
-	static GameObject Solid(GameObject g)
+	static GameObject Solid(GameObject g, float height = 1)
 	{
-		g.AddComponent<MeshFilter>().sharedMesh = Cube();
+		g.AddComponent<MeshFilter>().sharedMesh = Cube(height);
 		g.AddComponent<MeshRenderer>().sharedMaterial = new Material();
 		return g;
 	}
@@ -273,18 +274,18 @@ public static class Levels
 		}
 	}
 
-	// The levels' terrain: block prefabs in order of rising height (placeholder art: each is the unit cube).
+	// The levels' terrain: block prefabs in order of rising height (placeholder art: stretched cubes).
 	static generateTerrain Terrain(int width, int depth, int chunk, bool foliage)
 	{
 		var blocks = new List<GameObject>();
 		for (int i = 0; i < 3; i++)
 		{
-			var b = Solid(Go("Block" + i));
+			var b = Solid(Go("Block" + i), 1 + i * 0.5f);
 			if (foliage && i == 1)
 			{
 				var bush = Solid(Go("Bush"));
 				var rock = Go("Rock");
-				rock.AddComponent<BoxCollider>();	// layer 0: an obstacle
+				rock.AddComponent<BoxCollider>().size = new Vector3(1, 2, 1);	// layer 0: an obstacle
 				var r = Go("RandomObject", b).AddComponent<randomObjectBlockPlacement>();
 				r.randomObjectPlacement = new[] { Host.Prefab(bush), Host.Prefab(rock), null, null, null, null, null, null };
 			}
@@ -450,10 +451,7 @@ public static class Levels
 		day.useFlareDay = new Flare();
 		day.useFlareNight = new Flare();
 
-		var music = Go("Music");
-		var mm = music.AddComponent<MusicManager>();
-		mm.songs = new[] { Sound(music, "MenuSong"), Sound(music, "DungeonSong"), Sound(music, "CombatSong"), Sound(music, "ShopSong") };
-		foreach (var a in mm.songs) a.loop = true;
+		Music();
 
 		var cm = Go("CombatManager").AddComponent<combatManager>();
 		cm.enemySpawnTypes = new List<GameObject> { Character("Goblin", false, 8, 2, 1, 1, 2) };
@@ -502,9 +500,19 @@ public static class Levels
 		Go("BossEvent").AddComponent<bossSpawnEvent>().boss = Character("Ogre", false, 20, 3, 2, 2, 2);
 	}
 
+	// MusicManager's songs: 1 the level's, 2 combat, 3 the shop.
+	static void Music()
+	{
+		var music = Go("Music");
+		var mm = music.AddComponent<MusicManager>();
+		mm.songs = new[] { Sound(music, "MenuSong"), Sound(music, "DungeonSong"), Sound(music, "CombatSong"), Sound(music, "ShopSong") };
+		foreach (var a in mm.songs) a.loop = true;
+	}
+
 	static void MarketPlace()
 	{
 		Kit();
+		Music();
 		var cam = MainCamera();
 		Hud();
 		GameObject settingsButton, journalButton;

@@ -8,8 +8,6 @@ using UnityEngine;
 public class BillingResult
 {
 	public bool isSuccess;
-	public string productId;
-	public string message;
 }
 
 public class AndroidInventory
@@ -58,8 +56,6 @@ public class AndroidInAppPurchaseManager : EventDispatcher
 	{
 		BillingResult result = new BillingResult();
 		result.isSuccess = false;
-		result.productId = productId;
-		result.message = "The purchase of " + productId + " did not go through.";
 		dispatch("on_product_purchased", result);
 	}
 }

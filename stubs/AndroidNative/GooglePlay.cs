@@ -34,12 +34,10 @@ public class GPAchievement
 public class GooglePlayResult
 {
 	public bool isSuccess;
-	public string message;
 
-	public GooglePlayResult(bool isSuccess, string message)
+	public GooglePlayResult(bool isSuccess)
 	{
 		this.isSuccess = isSuccess;
-		this.message = message;
 	}
 }
 
@@ -49,7 +47,6 @@ public class GooglePlayConnection : EventDispatcher
 	static GooglePlayConnection current;
 
 	[System.NonSerialized] GPConnectionState mState = GPConnectionState.STATE_DISCONNECTED;
-	[System.NonSerialized] int mClients;
 
 	public static GPConnectionState state
 	{
@@ -60,15 +57,9 @@ public class GooglePlayConnection : EventDispatcher
 		}
 	}
 
-	/// <summary>The Google Play clients asked for (a bit mask in the plug-in).</summary>
-	public int clients
-	{
-		get { return mClients; }
-	}
-
+	/// <summary>The Google Play clients to use (a bit mask in the plug-in); all are in memory here.</summary>
 	public void start(int clientsToUse)
 	{
-		mClients = clientsToUse;
 	}
 
 	/// <summary>Signs the player in at once and dispatches "player_connected".</summary>
@@ -85,13 +76,6 @@ public class GooglePlayManager : EventDispatcher
 {
 	// Achievements reported or incremented so far, by id.
 	[System.NonSerialized] public Dictionary<string, GPAchievement> achievements = new Dictionary<string, GPAchievement>();
-
-	[System.NonSerialized] bool mPlayerLoaded;
-
-	public bool playerLoaded
-	{
-		get { return mPlayerLoaded; }
-	}
 
 	GPAchievement Get(string id)
 	{
@@ -120,12 +104,11 @@ public class GooglePlayManager : EventDispatcher
 	/// <summary>Dispatches "achievements_loaded" with a successful GooglePlayResult.</summary>
 	public void loadAchivments()
 	{
-		dispatch("achievements_loaded", new GooglePlayResult(true, "achievements loaded"));
+		dispatch("achievements_loaded", new GooglePlayResult(true));
 	}
 
 	/// <summary>The player is the signed-in one; there is nothing to fetch.</summary>
 	public void loadPlayer()
 	{
-		mPlayerLoaded = true;
 	}
 }

@@ -67,21 +67,13 @@ public static class GameCenterManager
 
 public class InAppPurchaseManager : EventDispatcher
 {
-	[System.NonSerialized] int mRestoreRequests;
-
 	public static InAppPurchaseManager instance
 	{
 		get { return Singletone<InAppPurchaseManager>.instance; }
 	}
 
-	public int restoreRequests
-	{
-		get { return mRestoreRequests; }
-	}
-
 	/// <summary>Nothing was bought, so nothing is restored.</summary>
 	public void restorePurchases()
 	{
-		mRestoreRequests++;
 	}
 }

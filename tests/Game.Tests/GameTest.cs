@@ -16,9 +16,10 @@ public abstract class GameTest : IDisposable
 	protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 	protected readonly Commands play;
 
-	// Every static field of the game, the stand-ins and the start, with its first value (collections start empty).
+	// Every static field of the game, the stand-ins and the start, with its first value (collections start empty);
+	// the engine's own state is Host.Reset's.
 	static readonly List<KeyValuePair<FieldInfo, object>> statics = new[] { typeof(AI), typeof(HUDText), typeof(Commands) }
-		.SelectMany(t => t.Assembly.GetTypes()).Where(t => !t.ContainsGenericParameters)
+		.SelectMany(t => t.Assembly.GetTypes()).Where(t => !t.ContainsGenericParameters && t != typeof(Host))
 		.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 		.Where(f => !f.IsLiteral && !f.IsInitOnly).Select(f => new KeyValuePair<FieldInfo, object>(f, f.GetValue(null))).ToList();
 

@@ -1,3 +1,4 @@
+// The main menu: choosing among the four characters, with each campaign record.
 using UnityEngine;
 using Xunit;
 
