@@ -14,6 +14,7 @@ public class finalRandomChance : MonoBehaviour {
 	}
 	
 	void startFinalScene() {
+		AI.playerAI.setCharacterStatsWon(AI.playerAI.characterStringID);
 		// Range(0, 2) returns 0 or 1, so each ending has an even chance.
 		if (Random.Range(0, 2) > 0) {
 				textLabelEnd.text = "...You werent in time...\nLuckily you can embark on a new quest!\nRestart?";

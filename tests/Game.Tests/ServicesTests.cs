@@ -1,5 +1,6 @@
 // Quality levels and the settings menu, the Google Play achievements, ads and their removal, and Game Center.
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -7,7 +8,7 @@ using Xunit;
 
 public class ServicesTests : GameTest
 {
-	static System.Collections.Generic.Dictionary<string, GPAchievement> Achievements
+	static Dictionary<string, GPAchievement> Achievements
 	{
 		get { return Singletone<GooglePlayManager>.instance.achievements; }
 	}
@@ -59,7 +60,6 @@ public class ServicesTests : GameTest
 	[InlineData("click Right", null)]	// the Rogue has none of its own
 	public void StartingACampaignReportsStarterAndTheCharactersOwn(string pick, string own)
 	{
-		Achievements.Clear();
 		Do(pick, "click Start");
 		Assert.Equal(GPAchievementState.STATE_UNLOCKED, Achievements["achievement_Starter"].state);
 		Assert.Equal(1, Achievements["achievement_Determined"].currentSteps);
@@ -72,7 +72,7 @@ public class ServicesTests : GameTest
 	public void EveryKillCountsTowardFighterAndTheFirstReportsAccident()
 	{
 		Do("click Start", "click No", "wait 6");
-		Achievements.Clear();
+		Assert.False(Achievements.ContainsKey("achievement_Accident"));
 		for (int kill = 1; kill <= 2; kill++)
 		{
 			AI foe = combatManager.enemies[0];
@@ -94,7 +94,6 @@ public class ServicesTests : GameTest
 		var ids = typeof(AchievementsTracker).GetFields().Where(f => f.IsLiteral && f.Name.EndsWith("_android") && f.Name != "A_INSANE_android")
 			.Select(f => (string)f.GetValue(null)).ToList();
 		var gp = Singletone<GooglePlayManager>.instance;
-		Achievements.Clear();
 		foreach (string id in ids.Skip(all ? 0 : 1)) gp.reportAchievement(id);
 		gp.incrementAchievement(all ? "ACHIEVEMENT_ID_PLACEHOLDER" : ids[0], 1);
 		AchievementsTracker.A_FinalAchievementCheck();
@@ -131,9 +130,6 @@ public class ServicesTests : GameTest
 		Assert.False(iAPbillingAds.adScript.removeAdsPanel.activeSelf);
 		Assert.DoesNotContain(Host.log, l => l.Contains("Network connection is required"));
 		Assert.False(Host.quitRequested);
-		// GameTest keeps the last test's service objects (see the report): leave no purchase behind
-		Object.Destroy(Singletone<AndroidInAppPurchaseManager>.instance.gameObject);
-		Host.Step();
 	}
 
 	[Fact]
@@ -157,7 +153,7 @@ public class ServicesTests : GameTest
 		Assert.True(GameCenterManager.IsPlayerAuthenticated);
 		var events = new[] { "mListeners", "mDataListeners" }
 			.Select(f => (IDictionary)typeof(EventDispatcher).GetField(f, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameCenterManager.dispatcher))
-			.SelectMany(d => d.Keys.Cast<string>()).OrderBy(e => e);
+			.SelectMany(d => d.Keys.Cast<string>().Where(e => ((ICollection)d[e]).Count > 0)).OrderBy(e => e);
 		Assert.Equal(new[] { "game_center_achievement_progress", "game_center_achievements_loaded", "game_center_achievements_reset",
 			"game_center_player_authenticated", "game_center_player_authentification_failed" }, events);
 	}

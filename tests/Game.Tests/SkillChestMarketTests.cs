@@ -101,7 +101,7 @@ public class SkillChestMarketTests : GameTest
 	}
 
 	[Fact]
-	public void TheShopStocksByLevelSellsForEnoughMoneyOnlyAndExitLeadsBackToTheDungeon()
+	public void TheShopStocksByLevelTheHeroBuysOnlyWithEnoughMoneyAndExitLeadsBackToTheDungeon()
 	{
 		UIMarket m = Market();
 		AI hero = AI.playerAI;

@@ -77,8 +77,6 @@ public class StoryTests : GameTest
 		AI.player.transform.position = boss.transform.position + boss.transform.forward * 2;
 		Do("wait 0.5");
 		Assert.Contains(boss, combatManager.combatEnemies);
-		var ach = Singletone<GooglePlayManager>.instance.achievements;
-		ach.Clear();
 		boss.settings.Health = 0;
 		string fall = Do("wait 6.5");
 		Assert.Contains("== level FinalLevel", fall);
@@ -86,12 +84,14 @@ public class StoryTests : GameTest
 		string end = Do("wait 2");
 		Assert.Contains("Restart?", end);
 
+		var ach = Singletone<GooglePlayManager>.instance.achievements;
 		bool good = end.Contains("happily ever after");
 		Assert.Equal(GPAchievementState.STATE_UNLOCKED, ach["achievement_Fresh"].state);
 		Assert.Equal(1, ach["achievement_Persistent"].currentSteps);
 		Assert.Equal(1, ach["achievement_Mental"].currentSteps);
 		Assert.Equal(good, ach.ContainsKey("achievement_TheGood"));
 		Assert.Equal(!good, ach.ContainsKey("achievement_TheBad"));
+		Assert.Equal(1, PlayerPrefs.GetInt("Barbarian_completes"));
 
 		string after = Do("click " + answer, "wait 0.5");
 		if (answer == "Yes") after += Do("click ShopNo", "wait 0.5");
