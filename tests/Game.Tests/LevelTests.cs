@@ -35,7 +35,7 @@ public class LevelTests : GameTest
 	{
 		PlayerPrefs.SetString("AdsRemoved", adsRemoved);
 		Enter();
-		int shown = Ad().interstitialsShown;	// the AdMob service outlives Host.Reset: count from here
+		int shown = Ad().interstitialsShown;
 		Assert.Equal(ads == 1, levelLoadScript.hasShownFirstTimeAd);
 		Exit();
 		Assert.Contains("[LoadingText] Generating", Do("click ShopNo", "wait 3"));
