@@ -11,11 +11,7 @@ public enum GADBannerSize
 
 public class GoogleMobileAdBanner
 {
-	public TextAnchor anchor;
-	public GADBannerSize size;
-	public string unitId;
 	public bool visible;
-	public int refreshes;
 
 	public void Show()
 	{
@@ -27,9 +23,9 @@ public class GoogleMobileAdBanner
 		visible = false;
 	}
 
+	/// <summary>Asks for a new ad; there is none to fetch.</summary>
 	public void Refresh()
 	{
-		refreshes++;
 	}
 }
 
@@ -60,9 +56,6 @@ public class AndroidAdMobController : MonoBehaviour
 	{
 		if (banners == null) banners = new List<GoogleMobileAdBanner>();
 		GoogleMobileAdBanner banner = new GoogleMobileAdBanner();
-		banner.anchor = anchor;
-		banner.size = size;
-		banner.unitId = bannerUnitId;
 		banners.Add(banner);
 		return banner;
 	}

@@ -4,14 +4,9 @@ using UnityEngine;
 
 public class AndroidMessage : MonoBehaviour
 {
-	public string title;
-	public string message;
-
 	public static AndroidMessage Create(string title, string message)
 	{
 		AndroidMessage dialog = new GameObject("AndroidMessage").AddComponent<AndroidMessage>();
-		dialog.title = title;
-		dialog.message = message;
 		Debug.Log("AndroidMessage: " + title + " - " + message);
 		return dialog;
 	}

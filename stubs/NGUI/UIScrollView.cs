@@ -4,17 +4,14 @@ using UnityEngine;
 
 public class UIScrollView : MonoBehaviour
 {
-	/// <summary>Whether a press (Press(true)) is in progress.</summary>
-	public bool isPressed { get; private set; }
-
 	/// <summary>Moves the content back to its start; no drag has moved it, so nothing changes.</summary>
 	public void ResetPosition()
 	{
 	}
 
+	/// <summary>A press on the view (NGUI stops its momentum); nothing moves here.</summary>
 	public void Press(bool pressed)
 	{
-		isPressed = pressed;
 	}
 }
 

@@ -61,12 +61,6 @@ namespace UnityEngine
 			return co;
 		}
 
-		public void StopAllCoroutines()
-		{
-			foreach (Coroutine co in Host.coroutines)
-				if (co.owner == this) co.done = true;
-		}
-
 		public void Invoke(string methodName, float time)
 		{
 			Host.invokes.Add(new Host.Invocation { owner = this, method = methodName, at = Host.time + time });

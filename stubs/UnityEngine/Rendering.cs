@@ -41,9 +41,8 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Color color = Color.white;
-		[SerializeField] Dictionary<string, Color> colors = new Dictionary<string, Color>();
+		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
 		public void SetColor(string propertyName, Color c) { colors[propertyName] = c; }
-		public Color GetColor(string propertyName) { return colors.TryGetValue(propertyName, out Color c) ? c : Color.clear; }
 	}
 
 	public class Renderer : Component
@@ -75,25 +74,21 @@ namespace UnityEngine
 		public float duration = 1f;
 		public float startLifetime = 1f;
 		public bool isPlaying = true;
-		public bool isPaused;
-		public int particleCount;
 
 		public void Play(bool withChildren)
 		{
 			foreach (ParticleSystem ps in withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this })
 			{
 				ps.isPlaying = true;
-				ps.isPaused = false;
 			}
 		}
 
 		public void Pause()
 		{
 			isPlaying = false;
-			isPaused = true;
 		}
 
-		public void Clear() { particleCount = 0; }
+		public void Clear() { }
 	}
 
 	public class Animator : Behaviour
@@ -117,7 +112,6 @@ namespace UnityEngine
 		public bool isPlaying;
 
 		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
 	}
 
 	public class Camera : Behaviour

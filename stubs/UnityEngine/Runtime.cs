@@ -118,7 +118,6 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) { Remove(key); S.ints[key] = value; Save(); }
 		public static void SetFloat(string key, float value) { Remove(key); S.floats[key] = value; Save(); }
 		public static void SetString(string key, string value) { Remove(key); S.strings[key] = value; Save(); }
-		public static bool HasKey(string key) { return S.ints.ContainsKey(key) || S.floats.ContainsKey(key) || S.strings.ContainsKey(key); }
 
 		public static void DeleteAll()
 		{
@@ -137,7 +136,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Host.log.Add(message == null ? "Null" : message.ToString()); }
-		public static void LogWarning(object message) { Host.log.Add("Warning: " + message); }
 		public static void LogError(object message) { Host.log.Add("Error: " + message); }
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 	}
