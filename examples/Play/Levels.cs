@@ -40,6 +40,9 @@ public static class Levels
 		return m;
 	}
 
+	// A root of the screen's UI: its buttons' and entries' colliders stand far above the world's rays.
+	static GameObject Screen(string name) { return Go(name, null, 0, 1000, 0); }
+
 	static GameObject Go(string name, GameObject parent = null, float x = 0, float y = 0, float z = 0)
 	{
 		var g = new GameObject(name);
@@ -62,10 +65,10 @@ public static class Levels
 		return l;
 	}
 
-	// An NGUI button: a collider to be hit (on the screen, far above the world's rays) and a click listener.
+	// An NGUI button: a collider to be hit and a click listener.
 	static GameObject Button(GameObject parent, string name)
 	{
-		var b = Go(name, parent, 0, 1000, 0);
+		var b = Go(name, parent);
 		b.AddComponent<BoxCollider>();
 		b.AddComponent<UIEventListener>();
 		return b;
@@ -107,7 +110,7 @@ public static class Levels
 		return cam;
 	}
 
-	static void Hud() { Go("HUDRoot").AddComponent<HUDRoot>(); }
+	static void Hud() { Screen("HUDRoot").AddComponent<HUDRoot>(); }
 
 	// Ground on the terrain's layer 9, where a level without terrain puts a character (characterMovement
 	// searches for layer 9 ground without end).
@@ -306,7 +309,7 @@ public static class Levels
 	// UISettings with every panel it names, hidden as in the scene, and the Virtual Controls.
 	static UISettings GameUI(out GameObject settingsButton, out GameObject journalButton)
 	{
-		var root = Go("UI Root");
+		var root = Screen("UI Root");
 		var s = Go("UISettings", root).AddComponent<UISettings>();
 		s.combatUI = Go("CombatUI", root);
 		s.timerLabel = Label(s.combatUI, "Timer");
@@ -367,7 +370,7 @@ public static class Levels
 
 	static void Ads(bool mainMenu, GameObject settingsButton, GameObject journalButton)
 	{
-		var g = Go("AdsBilling");
+		var g = Screen("AdsBilling");
 		var remove = Go("RemoveAdsPanel", g);
 		var restore = Go("RestoreAdsPanel", g);
 		var ads = g.AddComponent<iAPbillingAds>();
@@ -388,7 +391,7 @@ public static class Levels
 		MainCamera();
 		Hud();
 		Ground(8, 8);	// under the chosen hero at (8, -50, 8)
-		var root = Go("UI Root");
+		var root = Screen("UI Root");
 		var icons = Go("MenuIcons", root);
 		var settingsButton = Button(icons, "Settings");
 		var journalButton = Hidden(Button(icons, "Journal"));	// the journal has nothing to show here
@@ -519,7 +522,7 @@ public static class Levels
 		GameUI(out settingsButton, out journalButton);
 		Terrain(16, 16, 8, false);
 
-		var root = Go("Market UI");
+		var root = Screen("Market UI");
 		var m = Go("UIMarket", root).AddComponent<UIMarket>();
 		m.exitUI = Go("ExitUI", root);
 		m.exitButton = Button(m.exitUI, "Exit");
@@ -566,7 +569,7 @@ public static class Levels
 		// shop question: so this level has the game's UI too.
 		GameObject settingsButton, journalButton;
 		GameUI(out settingsButton, out journalButton);
-		var root = Go("End UI");
+		var root = Screen("End UI");
 		var end = Label(root, "EndText");
 		var f = Go("FinalScene").AddComponent<finalRandomChance>();
 		f.femaleRagdoll = Host.Prefab(Ragdoll("Princess"));
