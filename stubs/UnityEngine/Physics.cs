@@ -37,8 +37,9 @@ namespace UnityEngine
 				tmin = Math.Max(tmin, Math.Min(t1, t2));
 				tmax = Math.Min(tmax, Math.Max(t1, t2));
 			}
-			if (tmax < tmin || tmax < 0) return false;
-			distance = Math.Max(tmin, 0);
+			// As in Unity, a ray that starts inside the box does not hit it.
+			if (tmax < tmin || tmin < 0) return false;
+			distance = tmin;
 			return true;
 		}
 
