@@ -8,7 +8,6 @@ public delegate void DataEventHandlerFunction(CEvent e);
 
 public class CEvent
 {
-	public string name;
 	public object data;
 }
 
@@ -90,7 +89,6 @@ public class EventDispatcher : MonoBehaviour
 		if (dataListeners.TryGetValue(eventName, out dataList))
 		{
 			CEvent e = new CEvent();
-			e.name = eventName;
 			e.data = data;
 			foreach (DataEventHandlerFunction handler in dataList.ToArray()) handler(e);
 		}

@@ -13,12 +13,10 @@ public class EventDelegate
 		mCallback = callback;
 	}
 
-	/// <summary>Runs the callback; false when there is none.</summary>
-	public bool Execute()
+	/// <summary>Runs the callback.</summary>
+	public void Execute()
 	{
-		if (mCallback == null) return false;
-		mCallback();
-		return true;
+		if (mCallback != null) mCallback();
 	}
 
 	/// <summary>Adds callback to list unless it is already there; returns its entry.</summary>

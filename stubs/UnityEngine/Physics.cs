@@ -205,11 +205,10 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
-		public float mass = 1f;
 
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
-			velocity = velocity + (mode == ForceMode.Impulse ? force / mass : force * Time.deltaTime / mass);
+			velocity = velocity + (mode == ForceMode.Impulse ? force : force * Time.deltaTime);
 		}
 	}
 }
