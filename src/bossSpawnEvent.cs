@@ -27,8 +27,9 @@ public class bossSpawnEvent : MonoBehaviour
     public IEnumerator endGame()
     {
         Time.timeScale = 0.5f;
-        // Follows the newest ragdoll; with an empty list this index throws.
-        Camera.main.GetComponent<MouseOrbit>().target = combatManager.thisManager.ragdollList[combatManager.thisManager.ragdollList.Count - 1].transform;
+        // Follows the newest ragdoll, if any (at the lowest quality the dead leave tombstones).
+        if (combatManager.thisManager.ragdollList.Count > 0)
+            Camera.main.GetComponent<MouseOrbit>().target = combatManager.thisManager.ragdollList[combatManager.thisManager.ragdollList.Count - 1].transform;
 
         // WaitForSeconds is scaled time, so at half speed this takes about 6 real seconds.
         yield return new WaitForSeconds(3);

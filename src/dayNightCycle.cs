@@ -90,6 +90,7 @@ public class dayNightCycle : MonoBehaviour {
 	void Start() {
 		// Only the first instance survives scene loads; later copies remove themselves.
 		if (dayNightScript) {
+			enabled = false;
 			Destroy(this.gameObject);
 			return;
 		}

@@ -20,6 +20,10 @@ public class qualitySettings : MonoBehaviour {
 	
 	void Start () {
 		UIEventListener.Get(buttonSettings).onClick += toggleSettings;
+		// The hero survives level loads; its flag follows this level's menu.
+		if (AI.playerAI) {
+			AI.playerAI.settingsOpen = settingsMenu.activeSelf;
+		}
 	}
 	
 	void OnDestroy () {

@@ -38,10 +38,16 @@ public class LevelTests : GameTest
 		int shown = Ad().interstitialsShown;
 		Assert.Equal(ads == 1, levelLoadScript.hasShownFirstTimeAd);
 		Exit();
-		Assert.Contains("[LoadingText] Generating", Do("click ShopNo", "wait 3"));
+		Do("click Settings");	// left open: the next level's menu is closed, and so the hero's
+		string next = Do("click ShopNo", "wait 3");
+		Assert.Contains("[LoadingText] Generating", next);
+		Assert.DoesNotContain("Exception", next);
 		Assert.Equal(shown + ads, Ad().interstitialsShown);
-		Assert.InRange((Flat(Levels.PlayerStart) - Flat(AI.player.transform.position)).magnitude, 0, 1.5f);	// or the nearest free cell
+		Vector3 at = AI.player.transform.position;
+		Assert.InRange((Flat(Levels.PlayerStart) - Flat(at)).magnitude, 0, 1.5f);	// or the nearest free cell
 		Assert.Equal(AI.playerAI.cameraLookAt, Camera.main.GetComponent<MouseOrbit>().target);
+		Do("stick 0 1 0.5");
+		Assert.NotEqual(at, AI.player.transform.position);
 	}
 
 	[Fact]

@@ -61,10 +61,11 @@ public class StoryTests : GameTest
 	}
 
 	[Theory]
-	[InlineData("Yes", "Dungeon")]
-	[InlineData("No", "MainMenu")]
-	public void WithTheFoesGoneTheBossComesAndItsDeathEndsTheCampaign(string answer, string next)
+	[InlineData("Yes", "Dungeon", 2)]
+	[InlineData("No", "MainMenu", 0)]	// at quality 0 the dead leave tombstones, no ragdoll to follow
+	public void WithTheFoesGoneTheBossComesAndItsDeathEndsTheCampaign(string answer, string next, int quality)
 	{
+		Host.qualityLevel = quality;
 		Enter();
 		foreach (AI foe in combatManager.enemies) Object.Destroy(foe.gameObject);
 		combatManager.enemies.Clear();
