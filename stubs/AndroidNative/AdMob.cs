@@ -1,5 +1,6 @@
 // Stand-in for Android Native's AdMob part: AndroidAdMobController (banners and interstitial ads),
-// GoogleMobileAdBanner and GADBannerSize. In memory: it keeps what was asked and shows nothing.
+// GoogleMobileAdBanner and GADBannerSize. In memory: it keeps what was asked and
+// says on the log what it would show (a banner shown or hidden, an interstitial).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -15,11 +16,13 @@ public class GoogleMobileAdBanner
 
 	public void Show()
 	{
+		if (!visible) Debug.Log("AdMob: banner shown");
 		visible = true;
 	}
 
 	public void Hide()
 	{
+		if (visible) Debug.Log("AdMob: banner hidden");
 		visible = false;
 	}
 
@@ -79,6 +82,7 @@ public class AndroidAdMobController : MonoBehaviour
 	public void ShowInterstitialAd()
 	{
 		interstitialsShown++;
+		Debug.Log("AdMob: interstitial ad shown");
 		interstitialLoaded = false;
 	}
 }

@@ -1,7 +1,7 @@
 // Stand-in for Android Native's Google Play billing: AndroidInAppPurchaseManager, its AndroidInventory,
 // BillingResult, and the plug-in's GPaymnetManagerExample helper that connects to the store.
 // In memory: the store answers at once, nothing is owned unless a test marks it bought
-// (inventory.MarkPurchased) and a purchase never goes through.
+// (inventory.MarkPurchased) and a purchase never goes through; the log says what was asked and the answer.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -56,6 +56,7 @@ public class AndroidInAppPurchaseManager : EventDispatcher
 	{
 		BillingResult result = new BillingResult();
 		result.isSuccess = false;
+		Debug.Log("Google Play billing: purchase of " + productId + " asked for: not bought");
 		dispatch("on_product_purchased", result);
 	}
 }

@@ -1,6 +1,7 @@
 // Stand-in for Android Native's Google Play Games services: GooglePlayConnection (sign-in) and
 // GooglePlayManager (achievements, player), with GPAchievement and GooglePlayResult. In memory: the
-// player signs in at once and achievements are kept as reported, nothing leaves the process.
+// player signs in at once and achievements are kept as reported, nothing leaves the process; the log
+// says what the player would see (signed in, an achievement unlocked, its steps).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -68,6 +69,7 @@ public class GooglePlayConnection : EventDispatcher
 		if (current == this && mState == GPConnectionState.STATE_CONNECTED) return;
 		current = this;
 		mState = GPConnectionState.STATE_CONNECTED;
+		Debug.Log("Google Play Games: signed in");
 		dispatch("player_connected");
 	}
 }
@@ -91,13 +93,16 @@ public class GooglePlayManager : EventDispatcher
 
 	public void reportAchievement(string id)
 	{
-		Get(id).state = GPAchievementState.STATE_UNLOCKED;
+		GPAchievement ach = Get(id);
+		if (ach.state != GPAchievementState.STATE_UNLOCKED) Debug.Log("Google Play Games: achievement unlocked: " + id);
+		ach.state = GPAchievementState.STATE_UNLOCKED;
 	}
 
 	public void incrementAchievement(string id, int numsteps)
 	{
 		GPAchievement ach = Get(id);
 		ach.currentSteps += numsteps;
+		Debug.Log("Google Play Games: achievement " + id + " at " + ach.currentSteps + " steps");
 		if (ach.state == GPAchievementState.STATE_HIDDEN) ach.state = GPAchievementState.STATE_REVEALED;
 	}
 

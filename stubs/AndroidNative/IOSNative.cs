@@ -1,6 +1,6 @@
 // Stand-in for the iOS Native plug-in: IOSNative (the plug-in's entry object), GameCenterManager
 // (Game Center sign-in and achievements) and InAppPurchaseManager (the App Store). In memory: the
-// player signs in at once and there is nothing to restore.
+// player signs in at once and there is nothing to restore; the log says both.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -60,6 +60,7 @@ public static class GameCenterManager
 	public static void init()
 	{
 		authenticatedOn = dispatcher;
+		Debug.Log("Game Center: signed in, " + registeredAchievements.Count + " achievements registered");
 		dispatcher.dispatch("game_center_player_authenticated");
 		dispatcher.dispatch("game_center_achievements_loaded");
 	}
@@ -75,5 +76,6 @@ public class InAppPurchaseManager : EventDispatcher
 	/// <summary>Nothing was bought, so nothing is restored.</summary>
 	public void restorePurchases()
 	{
+		Debug.Log("iOS Native: restore purchases asked for: nothing found");
 	}
 }

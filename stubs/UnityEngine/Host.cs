@@ -80,7 +80,7 @@ namespace UnityEngine
 			RenderSettings.fogStartDistance = 0;
 			RenderSettings.fogEndDistance = 300f;
 			Random.rng = new System.Random(seed);
-			dataPath = persistentDataPath ?? System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "DungeonGame");
+			dataPath = persistentDataPath ?? System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "DungeonGame");
 			System.IO.Directory.CreateDirectory(dataPath);
 			PlayerPrefs.Reload();
 		}
