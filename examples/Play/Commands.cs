@@ -208,12 +208,16 @@ public class Commands
 	// The text stand-in for the view: the hero, the enemies, chests and exits around, and what takes input.
 	void Look()
 	{
-		var sb = new StringBuilder("level " + Application.loadedLevelName);
+		var sb = new StringBuilder("level " + Application.loadedLevelName + ", quality " + QualitySettings.GetQualityLevel());
 		AI hero = AI.playerAI;
 		if (hero)
+		{
 			sb.AppendFormat(CultureInfo.InvariantCulture, "\nhero {0} at {1} heading {2:0} (camera {3:0}), health {4:0}/{5:0}, level {6}, money {7}",
 				Plain(hero.name), P(hero.movementTransform.position), hero.movementTransform.eulerAngles.y, Camera.main ? Camera.main.transform.eulerAngles.y : 0,
 				hero.settings.Health, hero.settings.curMaxHealth, hero.settings.Level, hero.money);
+			Renderer r = hero.GetComponentInChildren<Renderer>();
+			if (r != null) sb.Append(", " + (r.castShadows ? "casts" : "casts no") + " shadows and " + (r.receiveShadows ? "receives" : "receives no") + " shadows");
+		}
 		var clicks = new List<string>();
 		var presses = new List<string>();
 		foreach (GameObject g in Host.sceneObjects)
@@ -221,12 +225,14 @@ public class Commands
 			if (!g.activeInHierarchy) continue;
 			AI ai = g.GetComponent<AI>();
 			EventTrigger et = g.GetComponent<EventTrigger>();
-			string kind = ai != null && !ai.isPlayer ? "enemy" : g.GetComponent<chest>() != null ? "chest" : et != null && et.enabled ? "exit" : null;
+			qualitySetup light = g.GetComponent<qualitySetup>();
+			string kind = ai != null && !ai.isPlayer ? "enemy" : g.GetComponent<chest>() != null ? "chest" : et != null && et.enabled ? "exit" : light != null ? "light" : null;
 			if (kind != null)
 			{
 				sb.Append("\n" + kind + " " + Plain(g.name) + " at " + P(g.transform.position));
 				if (hero) sb.AppendFormat(CultureInfo.InvariantCulture, ", {0:0.0} away", Vector3.Distance(hero.movementTransform.position, g.transform.position));
 				if (kind == "enemy") sb.AppendFormat(CultureInfo.InvariantCulture, ", health {0:0}{1}", ai.settings.Health, ai.isInCombat ? (ai.combatTurn ? ", in combat, its turn" : ", in combat") : "");
+				if (kind == "light") sb.Append((g.light.enabled ? ", lit" : ", unlit") + (g.particleSystem.isPlaying ? ", particles playing" : ", particles paused"));
 			}
 			UIToggle toggle = g.GetComponent<UIToggle>();
 			if (Clicks(g)) clicks.Add(g.name + (toggle != null && Caption(g) != "" ? " \"" + Caption(g) + "\"" + (toggle.value ? " (on)" : "") : ""));

@@ -7,6 +7,7 @@ using UnityEngine;
 public static class Levels
 {
 	public const string Dungeon = "Dungeon";
+	public const string NextDungeon = "Dungeon2";	// the floors after the first: no tutorial, and its own saved terrain
 	// The menu's four characters (AI.Start counts campaigns by the first three names).
 	public static readonly string[] Heroes = { "Barbarian", "Knight", "Wizard", "Rogue" };
 	// The heroes' combatSettings.namesFX (combatFX[i] is spell i; 0 is the melee strike); the dungeon
@@ -20,11 +21,12 @@ public static class Levels
 	static GameObject hud, sfx, indicator, ragdoll, tomb, invEntry, shopEntry;
 	static GameObject[] fx, loot;
 
-	/// <summary>Registers the four levels.</summary>
+	/// <summary>Registers the five levels.</summary>
 	public static void Register()
 	{
 		Host.RegisterLevel("MainMenu", MainMenu);
-		Host.RegisterLevel(Dungeon, BuildDungeon);
+		Host.RegisterLevel(Dungeon, () => BuildDungeon(true));
+		Host.RegisterLevel(NextDungeon, () => BuildDungeon(false));
 		Host.RegisterLevel("MarketPlace", MarketPlace);
 		Host.RegisterLevel("FinalLevel", FinalLevel);
 	}
@@ -428,7 +430,7 @@ public static class Levels
 		tutorial.SetActive(false);
 	}
 
-	static void BuildDungeon()
+	static void BuildDungeon(bool tutorial)
 	{
 		Kit();
 		MainCamera();
@@ -453,6 +455,11 @@ public static class Levels
 		day.SkyboxUpdate = new Material();
 		day.useFlareDay = new Flare();
 		day.useFlareNight = new Flare();
+
+		var torch = Go("Torch", null, PlayerStart.x + 2, 1, PlayerStart.z + 2);
+		torch.AddComponent<Light>();
+		torch.AddComponent<ParticleSystem>();
+		torch.AddComponent<qualitySetup>().addToGlobalList = true;
 
 		Music();
 
@@ -491,14 +498,15 @@ public static class Levels
 		box.isTrigger = true;
 		box.size = new Vector3(2, 40, 2);
 		var et = exit.AddComponent<EventTrigger>();
-		et.triggerEvent = LevelLoad("LevelLoadNext", Dungeon);
+		et.triggerEvent = LevelLoad("LevelLoadNext", NextDungeon);
 		et.triggerOnce = true;
 		et.levelDelayTrigger = 1;
 
-		Go("Tutorial").AddComponent<DialogTrigger>().dialogStrings = new[] {
-			"Welcome, hero! Tap to go on.",
-			"Move with the left stick.\\nIn combat, A strikes and S casts.",
-			"Defeat every foe to face the boss." };
+		if (tutorial)
+			Go("Tutorial").AddComponent<DialogTrigger>().dialogStrings = new[] {
+				"Welcome, hero! Tap to go on.",
+				"Move with the left stick.\\nIn combat, A strikes and S casts.",
+				"Defeat every foe to face the boss." };
 
 		Go("BossEvent").AddComponent<bossSpawnEvent>().boss = Character("Ogre", false, 20, 3, 2, 2, 2);
 	}

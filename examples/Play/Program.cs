@@ -6,10 +6,17 @@ using UnityEngine;
 
 static class Program
 {
-	static void Main()
+	static void Main(string[] args)
 	{
 		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		Host.Reset();
+		// the device's settings: its quality level (0 low, 1 medium, 2 high) and whether it has a network
+		for (int i = 0; i < args.Length; i++)
+		{
+			if (args[i] == "--quality" && i + 1 < args.Length) Host.qualityLevel = int.Parse(args[++i]);
+			else if (args[i] == "--offline") Host.internetReachability = NetworkReachability.NotReachable;
+			else { Console.Error.WriteLine("usage: Play [--quality 0|1|2] [--offline]"); return; }
+		}
 		Levels.Register();
 		var commands = new Commands();
 		Application.LoadLevel("MainMenu");
@@ -23,6 +30,7 @@ static class Program
 			if (line == "" || line.StartsWith("#")) continue;
 			Console.WriteLine("> " + line);
 			Print(commands.Run(line));
+			if (Host.quitRequested) break;	// the game has closed itself
 		}
 	}
 

@@ -1,5 +1,6 @@
 // Stand-in for Android Native's AndroidMessage: a native message dialog with an OK button. Here its
-// title and message go to the log; it stays until destroyed (or closed by the host with Close()).
+// title and message go to the log; it stays until destroyed, or closed by its OK button (a click on its
+// child "OK") or by the host with Close().
 using UnityEngine;
 
 public class AndroidMessage : MonoBehaviour
@@ -8,6 +9,9 @@ public class AndroidMessage : MonoBehaviour
 	{
 		AndroidMessage dialog = new GameObject("AndroidMessage").AddComponent<AndroidMessage>();
 		Debug.Log("AndroidMessage: " + title + " - " + message);
+		GameObject ok = new GameObject("OK");
+		ok.transform.parent = dialog.transform;
+		UIEventListener.Get(ok).onClick += go => dialog.Close();
 		return dialog;
 	}
 

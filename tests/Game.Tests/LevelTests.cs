@@ -40,6 +40,7 @@ public class LevelTests : GameTest
 		Exit();
 		Do("click Settings");	// left open: the next level's menu is closed, and so the hero's
 		string next = Do("click ShopNo", "wait 3");
+		Assert.Contains("== level " + Levels.NextDungeon, next);
 		Assert.Contains("[LoadingText] Generating", next);
 		Assert.DoesNotContain("Exception", next);
 		Assert.Equal(shown + ads, Ad().interstitialsShown);

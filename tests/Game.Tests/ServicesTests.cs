@@ -139,8 +139,7 @@ public class ServicesTests : GameTest
 		ReloadMenu();
 		Assert.Contains(Host.log, l => l.Contains("Network connection is required"));
 		Assert.False(Host.quitRequested);
-		GameObject.Find("AndroidMessage").GetComponent<AndroidMessage>().Close();
-		Do("wait 0.1");
+		Do("click OK", "wait 0.1");
 		Assert.True(Host.quitRequested);
 	}
 
