@@ -24,8 +24,9 @@ public class EventTrigger : MonoBehaviour
         while (!generateTerrain.hasGeneratedLevel)
             yield return 0;
 
-        // Only one instance exists at a time, until the spawned object is destroyed.
-        if (currentEvent == null)
+        // Only one instance exists at a time, until the spawned object is destroyed; a trigger marked
+        // once is disabled after it, and its trigger messages, which still come, spawn no more.
+        if (currentEvent == null && enabled)
         {
             lastTriggeredEvent = triggerEvent;
             currentEvent = (GameObject)Instantiate(triggerEvent);

@@ -13,9 +13,8 @@ public class MarketShop : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		// Level/5 is integer division, so the ceiling has no effect; level 12 gives 3 × (1 + 2) =
-		// 9 items.
-		int totalItemCount = shopItemCountMultiplier * (1 + (Mathf.CeilToInt(AI.playerAI.settings.Level/5)));
+		// Level 12 gives 3 × (1 + 3) = 12 items.
+		int totalItemCount = shopItemCountMultiplier * (1 + (Mathf.CeilToInt(AI.playerAI.settings.Level/5f)));
 		for (int i=0;i<totalItemCount;i++) {
 			// Each entry is a fresh instance, so duplicates of a template are separate items.
 			GameObject newItm = (GameObject)Instantiate(shopkeeperItems[Random.Range(0, shopkeeperItems.Count)]);
@@ -54,7 +53,7 @@ public class MarketShop : MonoBehaviour {
 		}
 		
 		
-		if (buyBtn.PressBeganThisFrame) {
+		if (buyBtn.PressBeganThisFrame && UIToggle.GetActiveToggle(4)) {
 			// Toggle group 4 holds the shop list selection; group 6 below holds the player list.
 			UIToggle curUiToggle = UIToggle.GetActiveToggle(4);
 			shopUISettings sellItem = curUiToggle.GetComponent<shopUISettings>();
@@ -85,7 +84,7 @@ public class MarketShop : MonoBehaviour {
 		}
 		
 		
-		if (sellBtn.PressBeganThisFrame) {
+		if (sellBtn.PressBeganThisFrame && UIToggle.GetActiveToggle(6)) {
 			UIToggle curUiToggle = UIToggle.GetActiveToggle(6);
 			shopUISettings sellItem = curUiToggle.GetComponent<shopUISettings>();
 			
@@ -122,8 +121,7 @@ public class MarketShop : MonoBehaviour {
 				}
 				
 				AI.playerAI.thisInventory.myInventory.Remove(sellItem.linkedInvItm);
-				// This destroys only the Item component, not the item's GameObject.
-				Destroy(sellItem.linkedInvItm);
+				Destroy(sellItem.linkedInvItm.gameObject);
 				Destroy(sellItem.gameObject);
 			}
 			

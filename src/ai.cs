@@ -736,7 +736,7 @@ public class AI : MonoBehaviour
 		// Layers 8 and 9 are excluded from the obstacle probe. When the probe hits something
 		// within about one unit toward the target, the target collapses to the current position,
 		// which restarts the idle wait.
-		if (Physics.Linecast(movementTransform.position + new Vector3(0,0.5f,0), movementTransform.position + (new Vector3(MoveToPos.x, movementTransform.position.y, MoveToPos.z) - movementTransform.position).normalized + new Vector3(0,movementTransform.position.y + 0.5f,0), ~((1 << 8) | (1 << 9)))) {
+		if (Physics.Linecast(movementTransform.position + new Vector3(0,0.5f,0), movementTransform.position + (new Vector3(MoveToPos.x, movementTransform.position.y, MoveToPos.z) - movementTransform.position).normalized + new Vector3(0,0.5f,0), ~((1 << 8) | (1 << 9)))) {
 			MoveToPos = movementTransform.position;
 		}
 		

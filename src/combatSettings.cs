@@ -69,8 +69,6 @@ public class combatSettings : MonoBehaviour
     {
         ai = gameObject.GetComponent<AI>();
         startCombatTimer = ai.combatTimer;
-        // Every 10 levels add one second to the turn timer; e.g. level 23 adds 2.
-        ai.combatTimer = startCombatTimer + Mathf.FloorToInt(Level / 10f);
 
         if (!ai.isPlayer && AI.playerAI)
         {
@@ -78,6 +76,8 @@ public class combatSettings : MonoBehaviour
             // plus the range maximum.
             Level = (int)Mathf.Clamp(AI.playerAI.settings.Level + Mathf.FloorToInt(Random.Range(randomLevelRange.x, randomLevelRange.y)), 1, AI.playerAI.settings.Level + randomLevelRange.y);
         }
+        // Every 10 levels add one second to the turn timer; e.g. level 23 adds 2.
+        ai.combatTimer = startCombatTimer + Mathf.FloorToInt(Level / 10f);
 
         // Each multiplier runs linearly from 1 at level 0 to the max stat scaled by 0.75 to 1.25
         // at maxLevel.

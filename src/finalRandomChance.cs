@@ -23,10 +23,10 @@ public class finalRandomChance : MonoBehaviour {
            Instantiate(deathFX, femalePos.position, Quaternion.identity);
            // Destroy is deferred to the end of the frame, so the lines below still run this frame.
            Destroy(this.gameObject);
-           Vector3 throwDirForward = transform.TransformDirection(transform.forward).normalized * (2.0f + Random.value*6.0f);
-           Vector3 throwDirUp = transform.TransformDirection(transform.up).normalized * (2.0f + Random.value*4.0f);
+           Vector3 throwDirForward = transform.forward.normalized * (2.0f + Random.value*6.0f);
+           Vector3 throwDirUp = transform.up.normalized * (2.0f + Random.value*4.0f);
            // The right-hand push is between -2 and 6, so the ragdoll can fly either way sideways.
-           Vector3 throwDirRight = transform.TransformDirection(transform.right).normalized * (2.0f + (Random.value - 0.5f)*2*4.0f);
+           Vector3 throwDirRight = transform.right.normalized * (2.0f + (Random.value - 0.5f)*2*4.0f);
            Rigidbody[] myRbs = ragdoll.GetComponentsInChildren<Rigidbody>();
            foreach (Rigidbody rb in myRbs) {
                rb.AddForce(throwDirForward + throwDirRight + throwDirUp, ForceMode.Impulse);

@@ -68,6 +68,7 @@ public class nameUpdate : MonoBehaviour {
 			}
 		} else if (!connectedAI.isInCombat && wasInCombat) { //after combat, remove!
 			wasInCombat = false;
+			lastHealth = -1;
 			thisLabel.text = myName;
 		}
 		

@@ -12,7 +12,7 @@ public class randomObjectBlockPlacement : MonoBehaviour {
 			GameObject newObj = (GameObject)Instantiate(rObj, new Vector3(transform.position.x,
 																		  transform.position.y+0.5f,
 																		  transform.position.z), 
-						 												 Quaternion.Euler(new Vector3(0, Random.Range(0f, 4f)*90, 0)));
+						 												 Quaternion.Euler(new Vector3(0, Random.Range(0, 4)*90, 0)));
 			randomObjects.Add(newObj);
 			if(!container){
 				container = new GameObject("Foliage");

@@ -29,15 +29,15 @@ public class soundFX_combat : MonoBehaviour
             return;
         }
 
+        au.pitch = Random.Range(0.9f, 1.1f);
+
         if (unParentAndRemove)
         {
             au.transform.parent = null;
-            // Detaching lets the sound finish after its owner is destroyed; it is removed after
-            // one clip length.
-            Destroy(au.gameObject, au.clip.length);
+            // Detaching lets the sound finish after its owner is destroyed; it is removed once
+            // the clip has played at its pitch.
+            Destroy(au.gameObject, au.clip.length / au.pitch);
         }
-
-        au.pitch = Random.Range(0.9f, 1.1f);
         au.Play();
     }
 }

@@ -176,7 +176,8 @@ namespace UnityEngine
 			return list;
 		}
 
-		/// <summary>A CharacterController overlapping a trigger BoxCollider: OnTriggerEnter once, then OnTriggerStay.</summary>
+		/// <summary>A CharacterController overlapping a trigger BoxCollider: OnTriggerEnter once, then OnTriggerStay; as in
+		/// Unity, disabled behaviours get them too.</summary>
 		static void Triggers()
 		{
 			var controllers = colliders.OfType<CharacterController>().Where(Live).ToList();
@@ -191,7 +192,7 @@ namespace UnityEngine
 					now.Add(pair);
 					string message = touching.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter";
 					foreach (Component c in box.gameObject.components.ToList())
-						if (c is MonoBehaviour mb && Runs(mb)) Send(mb, message, cc);
+						if (c is MonoBehaviour mb && !mb.destroyed && mb.awoken) Send(mb, message, cc);
 				}
 			}
 			touching = now;

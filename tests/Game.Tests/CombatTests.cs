@@ -62,6 +62,16 @@ public class CombatTests : GameTest
 		Vector3 at = e.transform.position;
 		Assert.DoesNotContain("Goblin shows", Do("wait 1"));
 		Assert.NotEqual(Flat(at), Flat(e.transform.position));	// wandering
+		at = e.transform.position;	// on ground above 0: a low fence at its waist, all round, holds it
+		foreach (Vector3 side in new[] { Vector3.forward, -Vector3.forward, Vector3.right, -Vector3.right })
+		{
+			var fence = new GameObject("Fence");
+			fence.transform.position = at + side * 0.6f + new Vector3(0, 0.5f, 0);
+			fence.AddComponent<BoxCollider>().size = side.x != 0 ? new Vector3(0.2f, 0.4f, 1.4f) : new Vector3(1.4f, 0.4f, 0.2f);
+		}
+		Assert.True(at.y > 1);
+		Do("wait 3");
+		Assert.Equal(Flat(at), Flat(e.transform.position));
 		Foe(0, 0, 20);	// in sight, out of combatRadius (15): alert, and it comes
 		Assert.Contains("Goblin shows ?", Do("wait 0.5"));
 		Assert.False(e.isInCombat);
@@ -77,6 +87,20 @@ public class CombatTests : GameTest
 		string heard = Do("wait 0.2");
 		Assert.Contains("Goblin shows !", heard);
 		Assert.DoesNotContain("?", heard);
+	}
+
+	[Fact]
+	public void EnemiesAreLevelledFromTheHeroWithASecondMoreATurnEveryTenLevels()
+	{
+		Do("click Start", "click No");	// the hero is made; the dungeon's enemies come in the next frame
+		Hero.settings.Level = 10;
+		Until(() => generateTerrain.hasGeneratedLevel, 10);
+		Assert.NotEmpty(combatManager.enemies);
+		foreach (AI e in combatManager.enemies)
+		{
+			Assert.InRange(e.settings.Level, 10, 14);
+			Assert.Equal(5 + 1, e.combatTimer);
+		}
 	}
 
 	[Fact]

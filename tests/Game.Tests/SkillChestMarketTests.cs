@@ -106,7 +106,7 @@ public class SkillChestMarketTests : GameTest
 		UIMarket m = Market();
 		AI hero = AI.playerAI;
 		Transform shop = m.shopUIGrid.transform;
-		Assert.Equal(3 * (1 + 9 / 5), shop.childCount);
+		Assert.Equal(3 * (1 + 2), shop.childCount);	// level 9: 3 × (1 + ceil(9 / 5))
 
 		Item ware = shop.GetChild(0).GetComponent<shopUISettings>().linkedInvItm;
 		Assert.Contains("[BuyPrice] " + (int)ware.itemCostBuy, Pick(m.shopUIGrid, ware.itemName));
@@ -119,7 +119,7 @@ public class SkillChestMarketTests : GameTest
 		hero.money = (int)ware.itemCostBuy;
 		Assert.Contains("[Money] 0", Do("press BuyItem"));
 		Assert.Contains(ware, hero.thisInventory.myInventory);
-		Assert.Equal(5, shop.childCount);
+		Assert.Equal(8, shop.childCount);
 		Assert.Equal(3, m.inventoryUIGrid.transform.childCount);
 
 		Assert.Contains("== level Dungeon", Do("click Exit", "wait 6"));
