@@ -92,9 +92,9 @@ public class AchievementsTracker : MonoBehaviour {
 	/// Checks for achievement connected to killin':  Accident, Fighter, OneManArmy
 	/// </summary>
 	public static void A_MobsDefeatedCheck(){ 
-        float mobs = PlayerPrefs.GetInt("total_kills");
+        int mobs = PlayerPrefs.GetInt("total_kills");
 		mobs += 1;
-		PlayerPrefs.SetInt("total_kills", (int)mobs);
+		PlayerPrefs.SetInt("total_kills", mobs);
 		connectToGPServices();
 		if (GooglePlayConnection.state == GPConnectionState.STATE_CONNECTED) {
 				Singletone<GooglePlayManager>.instance.reportAchievement(A_ACCIDENT_android);

@@ -656,7 +656,7 @@ public class AI : MonoBehaviour
 					// in [2, combatFX.Length + 1]. doAttack then indexes
 					// combatFX[FloorToInt(value) - 1], which lies in [1, Length]. Index Length is
 					// only reached when the roll lands exactly on the maximum.
-					settings.selectedSpell = UnityEngine.Random.Range(1f,(float)settings.combatFX.Length) + 1f;
+					settings.selectedSpell = UnityEngine.Random.Range(1f,settings.combatFX.Length) + 1f;
 					StartCoroutine(doAttack(Mathf.FloorToInt(settings.selectedSpell), settings.spellDelay,"Spell"));
 					// Same in-flight marker as for the melee attack, reset to 0 by doAttack after
 					// spellDelay.

@@ -31,7 +31,7 @@ public class generateTerrain : MonoBehaviour {
 			AnimationCurve aC = new AnimationCurve();
 			for(int n=0; n<=levelCurvesWidth; n++){ //Intended To be Same Amount As Curves
 				float animValue = Random.Range(minLevelHeight, maxLevelHeight);
-				aC.AddKey(new Keyframe((float)n, animValue, 0, 0));
+				aC.AddKey(new Keyframe(n, animValue, 0, 0));
 			}
 			levelGenStr = "Generating Depth Curves: " + i.ToString() + "/" + levelCurvesDepth.ToString();
 			if(generatorLabel){
@@ -44,9 +44,9 @@ public class generateTerrain : MonoBehaviour {
 		for(float n=0; n<levelWidth; n++){
 			AnimationCurve aC = new AnimationCurve();
 			for(int i=0; i<levelCurvesDepth; i++){
-				float adjustX = (float)n/levelWidth * levelCurvesWidth;
+				float adjustX = n/levelWidth * levelCurvesWidth;
 				float animValue = allCurves[i].Evaluate(adjustX);
-				aC.AddKey(new Keyframe((float)i, animValue, 0, 0));
+				aC.AddKey(new Keyframe(i, animValue, 0, 0));
 			}
 			levelGenStr = "Generating Width Curves: " + n.ToString() + "/" + ((int)levelWidth).ToString();
 			if(generatorLabel){
@@ -69,7 +69,7 @@ public class generateTerrain : MonoBehaviour {
 		for(int col=0; col<levelWidth; col++){
 			for(float row=0; row<levelDepth; row++){
 				//Animate Depth / Lateral Height
-				float posY = depthCurves.animCurvesDepth[col].Evaluate((float)row/(float)levelDepth * (float)(levelCurvesDepth-1));
+				float posY = depthCurves.animCurvesDepth[col].Evaluate(row/levelDepth * (levelCurvesDepth-1));
 				float prefabID = (posY+Mathf.Abs(minLevelHeight))/terrainHeight;
 				//Change However Many Prefabs We Need
 				prefabID = Mathf.Clamp((1-prefabID) * heightPrefabSpawn.Count, 0.1f, heightPrefabSpawn.Count-1); //Go to prefab number or stay at max
@@ -125,7 +125,7 @@ public class generateTerrain : MonoBehaviour {
 		//Load RandomObjectBlockPlacement.Randomobjects into Chunks
 		//Generate Results From RandomBlocks
 		int randomBlocksCount = randomObjectBlockPlacement.randomObjects.Count;
-		int maxObjectChunk = (int)(randomBlocksCount/(objectsChunkSize*objectsChunkSize));
+		int maxObjectChunk = randomBlocksCount/(objectsChunkSize*objectsChunkSize);
 		List<MeshFilter> newObjectChunk = new List<MeshFilter>();
 		chunkID = 0;
 		GameObject tempObject = new GameObject("TempObjects");

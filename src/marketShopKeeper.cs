@@ -8,7 +8,7 @@ public class marketShopKeeper : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		// Random.Range with ints already returns an index below Count; an empty list throws here.
-		myFilter.sharedMesh = merchants[Mathf.RoundToInt(Random.Range(0, merchants.Count))];
+		// Random.Range with ints returns an index below Count; an empty list throws here.
+		myFilter.sharedMesh = merchants[Random.Range(0, merchants.Count)];
 	}
 }

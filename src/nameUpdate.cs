@@ -38,7 +38,7 @@ public class nameUpdate : MonoBehaviour {
         	string[] lines = from_text_file.Split(new char[]{'\n'});
     		// Range of floats can return the upper bound, but the last line is only picked at
     		// exactly that value; a trailing newline leaves an empty last line.
-    		return lines[Mathf.FloorToInt(Random.Range(0f, (float)(lines.Length-1)))];
+    		return lines[Mathf.FloorToInt(Random.Range(0f, lines.Length-1))];
 	}
 	
 	// Update is called once per frame
