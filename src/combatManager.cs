@@ -286,12 +286,10 @@ public class combatManager : MonoBehaviour
                 if (ai.isPlayer)
                     playerAI = null;
 							
-                GameObject removedAI = ai.gameObject;
-
                 enemies.Remove(ai);
 
 				RemoveFromAIList(ai);
-				Destroy(removedAI);
+				Destroy(ai.gameObject);
                 return;
             }
         }
@@ -340,7 +338,7 @@ public class combatManager : MonoBehaviour
 			currentAICounter++;
             // Mathf.Repeat wraps the index into the list size, so after the last combatant the
             // turn returns to index 0.
-            currentAICounter = (int)Mathf.Repeat(currentAICounter++, combatEnemies.Count);
+            currentAICounter = (int)Mathf.Repeat(currentAICounter, combatEnemies.Count);
 			currentAI = combatEnemies[currentAICounter];
 
 			currentAI.startCombatTimer = Time.timeSinceLevelLoad;

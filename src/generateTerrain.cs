@@ -258,7 +258,7 @@ public class generateTerrain : MonoBehaviour {
 		}
 		newLevel.AddComponent<MeshRenderer>();
 		MeshFilter newLevelMesh = newLevel.AddComponent<MeshFilter>();
-		MeshCollider column3DCollider = new MeshCollider();
+		MeshCollider column3DCollider = null;
 		if(physics){
 			column3DCollider = newLevel.AddComponent<MeshCollider>();
 		}

@@ -38,8 +38,7 @@ public class inventorySkillSettings : MonoBehaviour
 		//are we a skill button
 		for (int i = 0; i < AI.playerAI.settings.namesFX.Length; i++)
 		{
-			string thisGOnameFX = AI.playerAI.settings.namesFX[i];
-			if (thisGOnameFX == thisButtonName)
+			if (AI.playerAI.settings.namesFX[i] == thisButtonName)
 			{
 				skillID = i;
 				hasSkill = true;

@@ -34,8 +34,7 @@ public class nameUpdate : MonoBehaviour {
 	}
 	
 	string getTextFileName(TextAsset txt) {
-		string from_text_file = txt.text;
-        	string[] lines = from_text_file.Split(new char[]{'\n'});
+		string[] lines = txt.text.Split(new char[]{'\n'});
     		// Range of floats can return the upper bound, but the last line is only picked at
     		// exactly that value; a trailing newline leaves an empty last line.
     		return lines[Mathf.FloorToInt(Random.Range(0f, lines.Length-1))];
