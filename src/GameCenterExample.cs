@@ -12,22 +12,22 @@ public class GameCenterExample : MonoBehaviour {
 		IOSNative.instance.Init();
 		
 		//Registering each achievement id in the game
-		GameCenterManager.registerAchievement("001");
-		GameCenterManager.registerAchievement("002");
-		GameCenterManager.registerAchievement("003");
-		GameCenterManager.registerAchievement("004");
-		GameCenterManager.registerAchievement("005");
-		GameCenterManager.registerAchievement("006");
-		GameCenterManager.registerAchievement("007");
-		GameCenterManager.registerAchievement("008");
-		GameCenterManager.registerAchievement("009");
-		GameCenterManager.registerAchievement("010");
-		GameCenterManager.registerAchievement("011");
-		GameCenterManager.registerAchievement("012");
-		GameCenterManager.registerAchievement("013");
-		GameCenterManager.registerAchievement("014");
-		GameCenterManager.registerAchievement("015");
-		GameCenterManager.registerAchievement("016");
+		GameCenterManager.registerAchievement(AchievementsTracker.A_BARBARIAN_ios);
+		GameCenterManager.registerAchievement(AchievementsTracker.A_KNIGHT_ios);
+		GameCenterManager.registerAchievement(AchievementsTracker.A_WIZARD_ios);
+		GameCenterManager.registerAchievement(AchievementsTracker.A_ACCIDENT_ios);
+		GameCenterManager.registerAchievement(AchievementsTracker.A_FIGHTER_ios);
+		GameCenterManager.registerAchievement(AchievementsTracker.A_ONEMANARMY_ios);
+		GameCenterManager.registerAchievement(AchievementsTracker.A_GOOD_ios);
+		GameCenterManager.registerAchievement(AchievementsTracker.A_BAD_ios);
+		GameCenterManager.registerAchievement(AchievementsTracker.A_UGLY_ios);
+		GameCenterManager.registerAchievement(AchievementsTracker.A_STARTER_ios);
+		GameCenterManager.registerAchievement(AchievementsTracker.A_DETERMINED_ios);
+		GameCenterManager.registerAchievement(AchievementsTracker.A_HARDCORE_ios);
+		GameCenterManager.registerAchievement(AchievementsTracker.A_FRESH_ios);
+		GameCenterManager.registerAchievement(AchievementsTracker.A_PERSISTENT_ios);
+		GameCenterManager.registerAchievement(AchievementsTracker.A_MENTAL_ios);
+		GameCenterManager.registerAchievement(AchievementsTracker.A_INSANE_ios);
 		
 		//Listen for any Game Center events
 		GameCenterManager.dispatcher.addEventListener("game_center_achievements_loaded", new EventHandlerFunction(OnAchievementsLoaded));
