@@ -11,7 +11,7 @@ public class MainMenuSelection : MonoBehaviour
 	public GameObject avatarUI;
 	public UILabel avatarStats;
 	public GameObject characterLabel;
-	private UILabel labelGO;
+	private UILabel characterNameLabel;
 	private bool hasSelected;
 	public int currentSelection;
 	public GameObject levelLoad;
@@ -45,7 +45,7 @@ public class MainMenuSelection : MonoBehaviour
 
 	void Start()
 	{
-		labelGO = characterLabel.GetComponent<UILabel>();
+		characterNameLabel = characterLabel.GetComponent<UILabel>();
 		_slevelLoad = levelLoad;
 		_slevelLoadNonTutorial = levelLoadNonTutorial;
 		_sCharacterNames = characterNames;
@@ -156,7 +156,7 @@ public class MainMenuSelection : MonoBehaviour
 
 		currentSelection = (int) Mathf.Repeat((currentSelection + addSelect), 4);
 
-		labelGO.text = characterNames[currentSelection];
+		characterNameLabel.text = characterNames[currentSelection];
 		setNewAvatarData();
 	}
 

@@ -92,10 +92,10 @@ public class AI : MonoBehaviour
 		cameraTransform = Camera.main.transform;
 		
 		if (soundFX_GO) {
-			GameObject clns = (GameObject)Instantiate(soundFX_GO);
-			clns.transform.parent = transform;
-			clns.transform.localPosition = Vector3.zero;
-			soundFX_sounds = clns.GetComponent<soundFX_combat>();
+			GameObject soundFXInstance = (GameObject)Instantiate(soundFX_GO);
+			soundFXInstance.transform.parent = transform;
+			soundFXInstance.transform.localPosition = Vector3.zero;
+			soundFX_sounds = soundFXInstance.GetComponent<soundFX_combat>();
 		}
 			
 		anim = gameObject.GetComponent<Animator>();

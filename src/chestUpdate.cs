@@ -28,10 +28,10 @@ public class chestUpdate : MonoBehaviour {
 		// Same hue as the start color but fully opaque, so the label fades in from its inspector
 		// alpha.
 		toColor = new Color(fromColor.r ,fromColor.g ,fromColor.b ,1.0f);
-		UIEventListener.Get(ChestOpenButton).onClick += testClick;
+		UIEventListener.Get(ChestOpenButton).onClick += openChest;
 	}
 	
-	void testClick(GameObject go) {
+	void openChest(GameObject go) {
 		if (!isInRange) { //only works within range!
 			return;
 		}
@@ -72,7 +72,7 @@ public class chestUpdate : MonoBehaviour {
 		}
 		curChest.anim.enabled = true;
 		// Unhooking, isRemoved and destroying the label together make the chest open only once.
-		UIEventListener.Get(ChestOpenButton).onClick -= testClick;
+		UIEventListener.Get(ChestOpenButton).onClick -= openChest;
 		isRemoved = true;
 		Destroy(thisLabel);
 		// The HUD object lives five more seconds so the loot panel and chest animation can play.

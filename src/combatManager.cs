@@ -77,10 +77,10 @@ public class combatManager : MonoBehaviour
             GameObject spawnType = enemySpawnTypes[Random.Range(0, enemySpawnTypes.Count)];
             // Enemies spawn above the highest terrain point; their own movement scripts are
             // expected to drop them to the surface.
-            GameObject G = (GameObject)Instantiate(spawnType, new Vector3(Mathf.RoundToInt(Random.Range(0, generateTerrain.terrainScript.levelWidth - 1)), generateTerrain.terrainScript.maxLevelHeight + 1, Mathf.RoundToInt(Random.Range(0, generateTerrain.terrainScript.levelDepth - 1))), Quaternion.identity);
-            enemies.Add(G.GetComponent<AI>());
+            GameObject enemy = (GameObject)Instantiate(spawnType, new Vector3(Mathf.RoundToInt(Random.Range(0, generateTerrain.terrainScript.levelWidth - 1)), generateTerrain.terrainScript.maxLevelHeight + 1, Mathf.RoundToInt(Random.Range(0, generateTerrain.terrainScript.levelDepth - 1))), Quaternion.identity);
+            enemies.Add(enemy.GetComponent<AI>());
 
-            G.transform.parent = enemiesContainer.transform;
+            enemy.transform.parent = enemiesContainer.transform;
         }
     }
 

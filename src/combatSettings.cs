@@ -53,7 +53,7 @@ public class combatSettings : MonoBehaviour
     public float experienceGain = 3f;
 
     public AnimationCurve experienceCurve;
-    float startCombatTimer;
+    float baseCombatTimer;
 
     public int maxLevel = 50;
     public float maxAttack = 10;
@@ -68,7 +68,7 @@ public class combatSettings : MonoBehaviour
     void Start()
     {
         ai = gameObject.GetComponent<AI>();
-        startCombatTimer = ai.combatTimer;
+        baseCombatTimer = ai.combatTimer;
 
         if (!ai.isPlayer && AI.playerAI)
         {
@@ -77,7 +77,7 @@ public class combatSettings : MonoBehaviour
             Level = (int)Mathf.Clamp(AI.playerAI.settings.Level + Mathf.FloorToInt(Random.Range(randomLevelRange.x, randomLevelRange.y)), 1, AI.playerAI.settings.Level + randomLevelRange.y);
         }
         // Every 10 levels add one second to the turn timer; e.g. level 23 adds 2.
-        ai.combatTimer = startCombatTimer + Mathf.FloorToInt(Level / 10f);
+        ai.combatTimer = baseCombatTimer + Mathf.FloorToInt(Level / 10f);
 
         // Each multiplier runs linearly from 1 at level 0 to the max stat scaled by 0.75 to 1.25
         // at maxLevel.
@@ -122,7 +122,7 @@ public class combatSettings : MonoBehaviour
                 StartCoroutine(UISettings.UIScript.showPanel(UISettings.UIScript.levelUI, 4));
 
             Level = newLevel;
-            ai.combatTimer = startCombatTimer + Mathf.FloorToInt(Level / 10f);
+            ai.combatTimer = baseCombatTimer + Mathf.FloorToInt(Level / 10f);
 
             // Health is kept as a percentage so a level up raises max health without healing; e.g.
             // 5 of 10 stays at 50%.
